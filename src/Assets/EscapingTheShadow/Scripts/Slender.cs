@@ -297,7 +297,7 @@ public sealed class SlenderAI : MonoBehaviour
 	{
 		bool RCast = false;
 		var target = _player.CachedTransform.position;
-		var dir = (target - _cachedTransform.position + new Vector3(0, 0.5f, 0)).normalized;
+		var dir = (target - (_cachedTransform.position + new Vector3(0, 0.5f, 0))).normalized;
 		Ray ray = new Ray(_cachedTransform.position + new Vector3(0, 0.5f, 0), dir);
 		RaycastHit hit;
 		Physics.Raycast(ray, out hit, PlayerCamera.farClipPlane, pLayerMask);

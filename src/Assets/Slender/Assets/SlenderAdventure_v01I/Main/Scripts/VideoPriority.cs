@@ -4,7 +4,7 @@ using System.Collections;
 public class VideoPriority : MonoBehaviour {	
 	const float MAX_LOADING_TIME = 10.0f;
 	const float repeat_time = 5.0f;
-	string json_url = "https://www.adconfig.example/crosspromo/ad_service.json";
+	public string json_url = "https://www.adconfig.example/crosspromo/ad_service.json";
 	public static bool run_unity_first = true;
 
 	const string UNITY = "UNITY";

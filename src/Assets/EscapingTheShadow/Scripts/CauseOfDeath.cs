@@ -1,0 +1,5 @@
+public enum CauseOfDeath
+{
+	Slender,
+	Insane
+}

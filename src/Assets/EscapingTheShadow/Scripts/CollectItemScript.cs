@@ -1,0 +1,7 @@
+public class CollectItemScript : PickableItem
+{
+	protected override void Pick(PlayerScript player)
+	{
+		player.GetCollectItem = this;
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GameplayHudController : MonoBehaviour
+{
+	public Animation MayaPortrait;
+}

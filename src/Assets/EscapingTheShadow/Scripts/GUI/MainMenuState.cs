@@ -1,0 +1,7 @@
+public enum MainMenuState
+{
+	None,
+	WinComics,
+	WinScreen,
+	LoseScreen
+}

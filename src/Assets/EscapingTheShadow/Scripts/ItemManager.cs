@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ItemManager : MonoBehaviour
+{
+	public int KeyCount
+	{
+		get { return FindObjectsOfType<KeyScript>().Length; }
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class TranslationManager : MonoBehaviour
+{
+	public static TranslationManager Instance;
+
+	[HideInInspector] public SystemLanguage language;
+
+	void Awake()
+	{
+		Instance = this;
+		language = Application.systemLanguage;
+	}
+}
