@@ -1,5 +1,6 @@
 // The start: builds the level and plays it from touches on standard input, a line a frame, then on without touches
-// until the lose or win screen or --seconds of game time. Prints a line each game second and each state change.
+// until the lose or win screen or --seconds of game time. Prints a line each game second and each change of the
+// menu state or of the ad order.
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -14,6 +15,7 @@ for (int i = 0; i + 1 < args.Length; i++)
 
 var level = Level.Load(adConfig);
 var state = MainMenuControl.Instance.State;
+bool unityFirst = VideoPriority.run_unity_first;
 int second = -1;
 while (!level.Over && Time.time < seconds)
 {
@@ -27,6 +29,11 @@ while (!level.Over && Time.time < seconds)
 	{
 		state = MainMenuControl.Instance.State;
 		Console.WriteLine("state: " + state);
+	}
+	if (VideoPriority.run_unity_first != unityFirst)
+	{
+		unityFirst = VideoPriority.run_unity_first;
+		Console.WriteLine("ad config: run_unity_first " + unityFirst);
 	}
 }
 if (state == MainMenuState.LoseScreen)
