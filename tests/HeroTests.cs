@@ -38,7 +38,9 @@ public class HeroTests
 		level.Frame("");
 		level.Player.GetCollectItem = level.Item;
 		level.Player.Win();
-		level.Until(() => MainMenuControl.Instance.State == MainMenuState.WinComics);
+		level.Until(() => MainMenuControl.Instance.State != MainMenuState.None);
+		Assert.Equal(MainMenuState.WinComics, MainMenuControl.Instance.State);
+
 		level.Until(() => level.Over);
 
 		Assert.Equal(MainMenuState.WinScreen, MainMenuControl.Instance.State);

@@ -21,9 +21,14 @@ public class SlenderTests
 	}
 
 	[Fact]
-	public void HisReachingThePlayerEndsOnTheLoseScreen()
+	public void HisNoiseMakesThePlayerRunThenHisReachEndsOnTheLoseScreen()
 	{
 		var level = Play.Level();
+		level.Frame("");
+		level.Until(() => level.Slender.NoiseSprite.alpha > 0.2f);
+		Assert.Equal(level.Controller.RunSpeed, level.Controller.Speed);
+		Assert.Equal("breath", level.Player.AS2.clip.name);
+
 		level.Until(() => level.Over);
 
 		Assert.Equal(MainMenuState.LoseScreen, MainMenuControl.Instance.State);
