@@ -32,12 +32,15 @@ public class HeroTests
 	}
 
 	[Fact]
-	public void WinEndsOnTheWinScreenWithTheItemSaved()
+	public void TheLastKeyWinsAndEndsOnTheWinScreenWithTheItemSaved()
 	{
 		var level = Play.Level();
 		level.Frame("");
-		level.Player.GetCollectItem = level.Item;
-		level.Player.Win();
+		foreach (var tap in new[] { MovementTests.TapItem, MovementTests.TapKey })
+		{
+			level.Frame(tap);
+			level.Frame("");
+		}
 		level.Until(() => MainMenuControl.Instance.State != MainMenuState.None);
 		Assert.Equal(MainMenuState.WinComics, MainMenuControl.Instance.State);
 

@@ -4,7 +4,7 @@ using Xunit;
 public class MovementTests
 {
 	// The items stand on a table 1.5 ahead of the player's start; at the start, they are at these pixels.
-	const string TapHeal = "1:224,152", TapKey = "1:640,152", TapItem = "1:1056,152";
+	internal const string TapHeal = "1:224,152", TapKey = "1:640,152", TapItem = "1:1056,152";
 
 	[Fact]
 	public void LeftDragWalksForwardWithStepsAndLiftingStops()

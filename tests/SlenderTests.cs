@@ -37,6 +37,23 @@ public class SlenderTests
 		Assert.False(level.Controller.enabled);
 	}
 
+	// A wall stands between them as his noise begins, then goes: he sees the player from then on.
+	[Fact]
+	public void HeKillsUnseenOnceNothingStandsBetweenThem()
+	{
+		var level = Play.Level();
+		var wall = new GameObject("Wall");
+		wall.transform.position = new Vector3(0, 1, -10);
+		wall.AddComponent<SphereCollider>().radius = 1;
+		level.For(1);
+		wall.SetActive(false);
+
+		level.Until(() => level.Over);
+
+		Assert.Equal(MainMenuState.LoseScreen, MainMenuControl.Instance.State);
+		Assert.Equal(CauseOfDeath.Slender, LoseScreenController.Instance.Cause);
+	}
+
 	[Fact]
 	public void PausedHeDoesNothing()
 	{

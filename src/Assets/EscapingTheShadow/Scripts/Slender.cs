@@ -295,16 +295,6 @@ public sealed class SlenderAI : MonoBehaviour
 
 	private IEnumerator NoiseController()
 	{
-		bool RCast = false;
-		var target = _player.CachedTransform.position;
-		var dir = (target - (_cachedTransform.position + new Vector3(0, 0.5f, 0))).normalized;
-		Ray ray = new Ray(_cachedTransform.position + new Vector3(0, 0.5f, 0), dir);
-		RaycastHit hit;
-		Physics.Raycast(ray, out hit, PlayerCamera.farClipPlane, pLayerMask);
-		Debug.DrawLine(_cachedTransform.position + new Vector3(0, 0.5f, 0), hit.point, Color.blue);
-		if (hit.collider != null)
-			RCast = (hit.collider.tag == "Player");
-
 		float eyecontactvalue = 0;
 		float endpathnoisevalue = 0;
 
@@ -313,6 +303,15 @@ public sealed class SlenderAI : MonoBehaviour
 
 		while (!_killing)
 		{
+			bool RCast = false;
+			var target = _player.CachedTransform.position;
+			var dir = (target - (_cachedTransform.position + new Vector3(0, 0.5f, 0))).normalized;
+			Ray ray = new Ray(_cachedTransform.position + new Vector3(0, 0.5f, 0), dir);
+			RaycastHit hit;
+			Physics.Raycast(ray, out hit, PlayerCamera.farClipPlane, pLayerMask);
+			Debug.DrawLine(_cachedTransform.position + new Vector3(0, 0.5f, 0), hit.point, Color.blue);
+			if (hit.collider != null)
+				RCast = (hit.collider.tag == "Player");
 			if (_readyPath != null)
 				if (_readyPath.path.Count > 5)
 				{

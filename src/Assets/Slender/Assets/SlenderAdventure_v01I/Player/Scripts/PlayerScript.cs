@@ -7,7 +7,7 @@ public class PlayerScript : MonoBehaviour
 	private int _maxKeys;
 	public int MaxKeys
 	{
-		get { return 8888888; }
+		get { return _maxKeys; }
 		private set { _maxKeys = value; }
 	}
 
