@@ -108,10 +108,10 @@ public class PlayerMovementController : MonoBehaviour
 		
 		MovePlayer();
 
-		Vertet();
+		RotateView();
 	}
 
-	void Vertet()
+	void RotateView()
 	{
 		if (_rightId != null)
 		{
