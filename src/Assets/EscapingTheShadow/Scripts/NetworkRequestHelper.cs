@@ -15,7 +15,7 @@ public class NetworkRequestHelper : MonoBehaviour
             {
                 var go = new GameObject("_RequestHelper");
                 DontDestroyOnLoad(go);
-                _instance = go.AddComponent(typeof(NetworkRequestHelper)) as NetworkRequestHelper;
+                _instance = go.AddComponent<NetworkRequestHelper>();
             }
             return _instance;
         }

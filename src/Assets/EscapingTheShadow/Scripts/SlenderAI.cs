@@ -180,24 +180,24 @@ public sealed class SlenderAI : MonoBehaviour
 
 	private bool IsInPlayerCamera()
 	{
-		Vector3 eVector = _cachedTransform.position + new Vector3(0, 0.5f, 0);
+		Vector3 eyePosition = _cachedTransform.position + new Vector3(0, 0.5f, 0);
 
 		Plane[] planes = GeometryUtility.CalculateFrustumPlanes(PlayerCamera);
 
 		for (int i = 0; i < planes.Length; i++)
 		{
-			if (!planes[i].GetSide(eVector))
+			if (!planes[i].GetSide(eyePosition))
 			{
 				return false;
 			}
 		}
 
 		var target = _player.CachedTransform.position;
-		var dir = (target - eVector).normalized;
-		Ray ray = new Ray(eVector, dir);
+		var dir = (target - eyePosition).normalized;
+		Ray ray = new Ray(eyePosition, dir);
 		RaycastHit hit;
 		Physics.Raycast(ray, out hit, PlayerCamera.farClipPlane, pLayerMask);
-		Debug.DrawLine(eVector, hit.point, Color.blue);
+		Debug.DrawLine(eyePosition, hit.point, Color.blue);
 		if (hit.collider == null) return false;
 		return hit.collider.tag == "Player";
 	}
@@ -377,8 +377,7 @@ public sealed class SlenderAI : MonoBehaviour
 			{
 				StartCoroutine(AvatarAppear());
 			}
-			float TentacleScale = _lerpNoiseValue;
-			Tentacles.localScale = new Vector3(TentacleScale, TentacleScale, TentacleScale);
+			Tentacles.localScale = new Vector3(_lerpNoiseValue, _lerpNoiseValue, _lerpNoiseValue);
 			if (value > 0.99f || (_cachedTransform.position.SqrDistanceTo(_player.CachedTransform.position) < KillDistance*KillDistance && IsInPlayerCamera()))
 			{
 				StartCoroutine(Death());
@@ -546,8 +545,7 @@ public sealed class SlenderAI : MonoBehaviour
 		Color newColor = new Color(0.5f, 0, 0, 0);
 		while (WhiteScreen.color.a < 0.999f)
 		{
-			Color _c = WhiteScreen.color;
-			newColor = new Color(_c.r - 0.0065f, 0, 0, WhiteScreen.color.a + 0.013f);
+			newColor = new Color(WhiteScreen.color.r - 0.0065f, 0, 0, WhiteScreen.color.a + 0.013f);
 			WhiteScreenAlpha.alpha = WhiteScreen.color.a + 0.013f;
 			WhiteScreen.color = newColor;
 			yield return null;

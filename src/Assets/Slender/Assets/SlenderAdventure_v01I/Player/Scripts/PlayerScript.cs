@@ -279,8 +279,7 @@ public class PlayerScript : MonoBehaviour
 				Hand.position = Hand.TransformPoint(0.005f, -0.002f, 0);
 				////
 
-				var a = WhiteScreen.color;
-				newColor = new Color(a.r - .0045f, 0.0f, 0.0f, WhiteScreenAlpha.alpha + 0.007f);
+				newColor = new Color(WhiteScreen.color.r - .0045f, 0.0f, 0.0f, WhiteScreenAlpha.alpha + 0.007f);
 				WhiteScreenAlpha.alpha += 0.007f;
 				WhiteScreen.color = newColor;
 				yield return null;
@@ -327,14 +326,14 @@ public class PlayerScript : MonoBehaviour
 			SoundManager.PlaySFX(AS, SoundManager.Load("WinSceneEng"));
 		
 		//Spe anims, Scene
-		ParticleSystem _ps = LightAnim.GetComponentInChildren<ParticleSystem>();
+		ParticleSystem lightParticles = LightAnim.GetComponentInChildren<ParticleSystem>();
 		
 		foreach (ParticleSystem ps in FindObjectsOfType<ParticleSystem>())
 		{
 			ps.gameObject.SetActive(false);
 		}
-		_ps.gameObject.SetActive(true);
-		_ps.Play();
+		lightParticles.gameObject.SetActive(true);
+		lightParticles.Play();
 		
 		SoundManager.StopMusic();
 		AI.NoiseSprite.enabled = false;
